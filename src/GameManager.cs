@@ -164,6 +164,7 @@ namespace king
                             actionList[skill.name](unitManager.UnitList()[i]);
                         }
                     }
+                    if (unitManager.UnitList()[i].Live) continue;
                     if(unitManager.UnitList()[i].Camp != "me")
                     {
                         gold += int.Parse(unitManager.UnitData()[unitManager.UnitList()[i].Name]["金銭"]);
@@ -248,7 +249,7 @@ namespace king
             foreach (Unit unit in unitManager.UnitList())
             {
                 if (unit.Position.Z != drawmap) continue;
-                while ((unit.Camp == "me" && map[(int)unit.Position.X, (int)unit.Position.Y, (int)unit.Position.Z].name == "穴") || map[(int)unit.Position.X, (int)unit.Position.Y, (int)unit.Position.Z].name == "落")
+                if ((unit.Camp == "me" && map[(int)unit.Position.X, (int)unit.Position.Y, (int)unit.Position.Z].name == "穴") || map[(int)unit.Position.X, (int)unit.Position.Y, (int)unit.Position.Z].name == "落")
                 {
                     //おちないようにする
                     if (unit.Camp == "me" && map[(int)unit.Position.X, (int)unit.Position.Y, (int)unit.Position.Z].name == "穴")
@@ -316,7 +317,7 @@ namespace king
 
         private bool PositionZFind(Unit unit)
         {
-            if (unit.Camp == "me") return false;
+            if (unit.Camp != "me") return false;
             if (unit.Position.Z == 0) return false;
             return true;
         }

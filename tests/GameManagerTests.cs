@@ -75,7 +75,7 @@ namespace king.Tests
         {
             var play = new Play("選択");
 
-            play.Frames("366 270 1\n366 270 0\n");
+            play.Frames("686 502 1\n686 502 0\n");
 
             Assert.Equal("フィールド", play.Game.scene);
         }

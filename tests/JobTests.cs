@@ -120,7 +120,7 @@ namespace king.Tests
             Assert.Same(hero, Assert.Single(play.Game.UnitManager().UnitChargeList()));
             Assert.DoesNotContain(hero, play.UnitList);
 
-            string shown = play.Frames("150 270 0\n150 270 1\n150 270 0\n");
+            string shown = play.Frames("566 502 0\n566 502 1\n566 502 0\n");
             Assert.Contains("勇者が　まおうの城に　着いた | 城の中を　見ますか？", shown);
             Assert.Equal("魔王城", play.Game.scene);
 

@@ -96,6 +96,10 @@ namespace king.Tests
             Console.SetIn(new StringReader(input));
             Console.SetOut(output);
             action();
+            // A click counts once until MouseState sees the button up: let it see the last line's.
+            var mouse = new MouseState();
+            mouse.LeftClick();
+            mouse.RightClick();
             return output.ToString();
         }
     }

@@ -36,15 +36,9 @@ class CSVParser
                     string[] column = parser.ReadFields();
                     foreach (var val in column)
                     {
-                        // Every row is indexed against the header, so a row with more fields than
-                        // the header throws an index error here.
-                        if (doc[f]== "")
-                        {
-                            f++;
-                            continue;
-                        }
+                        // Fields beyond the header have no column name and are left out.
+                        if (f >= doc.Length) break;
 
-                        
                         string rep = val;
                         rep = rep.Replace("\r\n", "n");
                         rep = rep.Replace(" ", "_");
@@ -52,11 +46,18 @@ class CSVParser
                         {
                             heaalph = rep;
                         }
-                        aline.Add(doc[f], rep);
+
+                        if (doc[f]== "")
+                        {
+                            f++;
+                            continue;
+                        }
+
+                        aline[doc[f]] = rep;
                         f++;
                     }
-                    // Dictionary.Add throws if two rows share the same first field.
-                    alldata.Add(heaalph, aline);
+                    // A later row with the same first field takes the place of the earlier one.
+                    alldata[heaalph] = aline;
                 }
 
                 

@@ -288,6 +288,7 @@ namespace king {
 
             // 座標の調整
             rectangle.X++;
+            rectangle.Y++;
             rectangle.Height -= 2;
 
 
@@ -820,9 +821,10 @@ namespace king {
                     if( m_GameManager.ItemManager().SelectItem == "削除" && m_GameManager.gold >= int.Parse(m_GameManager.ItemManager().ItemData[m_GameManager.ItemManager().SelectItem]["金額"])) {
 
                         // 削除
-                        if( m_GameManager.ItemManager().Deleter(mapposition) ) m_GameManager.SoundManager().SoundPlay("削除音");
-
-                        m_GameManager.gold -= int.Parse(m_GameManager.ItemManager().ItemData[m_GameManager.ItemManager().SelectItem]["金額"]);
+                        if( m_GameManager.ItemManager().Deleter(mapposition) ) {
+                            m_GameManager.SoundManager().SoundPlay("削除音");
+                            m_GameManager.gold -= int.Parse(m_GameManager.ItemManager().ItemData[m_GameManager.ItemManager().SelectItem]["金額"]);
+                        }
                         continue;
                     }
 
@@ -830,10 +832,10 @@ namespace king {
                     if( m_GameManager.gold >= int.Parse(m_GameManager.ItemManager().ItemData[m_GameManager.ItemManager().SelectItem]["金額"])) {
 
 
-                        if( m_GameManager.ItemManager().ItemMake(m_GameManager.ItemManager().SelectItem, mapposition))
+                        if( m_GameManager.ItemManager().ItemMake(m_GameManager.ItemManager().SelectItem, mapposition)) {
                             m_GameManager.gold -= int.Parse(m_GameManager.ItemManager().ItemData[m_GameManager.ItemManager().SelectItem]["金額"]);
-
-                        m_GameManager.SoundManager().SoundPlay("設置音");
+                            m_GameManager.SoundManager().SoundPlay("設置音");
+                        }
 
                         continue;
                         

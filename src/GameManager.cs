@@ -245,7 +245,7 @@ namespace king
                 }
             }
 
-            Unit tempUnit = null;
+            List<Unit> tempUnit = new List<Unit>();
             foreach (Unit unit in unitManager.UnitList())
             {
                 if (unit.Position.Z != drawmap) continue;
@@ -266,7 +266,7 @@ namespace king
                 {
                     scene = "選択";
                     unitManager.UnitCharge(unit);
-                    tempUnit = unit;
+                    tempUnit.Add(unit);
                 }
 
                 if (unit.SkillHave("可変能力") != null)
@@ -274,8 +274,8 @@ namespace king
                     unit.ChangeStatus(unitManager.UnitList());
                 }
             }
-            if(tempUnit != null)
-                unitManager.UnitList().Remove(tempUnit);
+            foreach (Unit unit in tempUnit)
+                unitManager.UnitList().Remove(unit);
 
 
             //カンオケ

@@ -234,7 +234,7 @@ namespace king
 
         private Vector3? CheckPosition(List<Vector3> nodeList, Vector3 node, mapData[,,] map)
         {
-            if (node.X > 20)
+            if (node.X >= 20)
             {
                 return null;
             }
@@ -244,7 +244,7 @@ namespace king
                 return null;
             }
 
-            if (node.Y > 20)
+            if (node.Y >= 20)
             {
                 return null;
             }
@@ -267,7 +267,7 @@ namespace king
 
         private bool CheckPosition(Vector3 node, mapData[,,] map)
         {
-            if (node.X > 20)
+            if (node.X >= 20)
             {
                 return false;
             }
@@ -277,7 +277,7 @@ namespace king
                 return false;
             }
 
-            if (node.Y > 20)
+            if (node.Y >= 20)
             {
                 return false;
             }

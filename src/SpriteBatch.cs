@@ -14,13 +14,13 @@ namespace king
             DX.DrawRectGraph((int)position.X, (int)position.Y, textureRectangle.X, textureRectangle.Y, textureRectangle.Width, textureRectangle.Height, graphichandle, DX.TRUE, DX.FALSE);
         }
 
-        private static Dictionary<Rectangle, int> graphHandle = new Dictionary<Rectangle, int>();
+        private static Dictionary<(int, Rectangle), int> graphHandle = new Dictionary<(int, Rectangle), int>();
 
         public void DrawDouble(int graphichandle, Vector2 position, Rectangle textureRectangle, int color)
         {
-            foreach (KeyValuePair<Rectangle, int> handle in graphHandle)
+            foreach (KeyValuePair<(int, Rectangle), int> handle in graphHandle)
             {
-                if (handle.Key == textureRectangle)
+                if (handle.Key == (graphichandle, textureRectangle))
                 {
                     DX.DrawExtendGraph((int)position.X, (int)position.Y, (int)position.X + textureRectangle.Width * 2, (int)position.Y + textureRectangle.Height * 2, handle.Value, DX.TRUE);
                     return;
@@ -28,7 +28,7 @@ namespace king
             }
 
             int derivedHandle = DX.DerivationGraph(textureRectangle.X, textureRectangle.Y, textureRectangle.Width, textureRectangle.Height, graphichandle);
-            graphHandle.Add(textureRectangle, derivedHandle);
+            graphHandle.Add((graphichandle, textureRectangle), derivedHandle);
             DX.DrawExtendGraph((int)position.X, (int)position.Y, (int)position.X + textureRectangle.Width * 2, (int)position.Y + textureRectangle.Height * 2, derivedHandle, DX.TRUE);
         }
     }

@@ -66,20 +66,14 @@ namespace king
                 if (map.name == "王")
                 {
 
-                    foreach (Unit unit in unitList)
-                    {
-                        if (map.position == unit.Position) return;
-                    }
+                    if (unitList.Exists(unit => map.position == unit.Position)) continue;
                     Dictionary<string, string> tempdata = m_unitData["まおう"];
                     unitList.Add(new Unit(tempdata["名前"], double.Parse(tempdata["HP"]), double.Parse(tempdata["ATK"]), double.Parse(tempdata["DEF"]), tempdata["陣営"], map.position, m_statusData, m_unitData, m_soundManager));
                 }
 
                 if(map.name == "棺")
                 {
-                    foreach (Unit unit in unitList)
-                    {
-                        if (map.position == unit.Position) return;
-                    }
+                    if (unitList.Exists(unit => map.position == unit.Position)) continue;
                     Dictionary<string, string> tempdata = m_unitData["かんおけ"];
                     unitList.Add(new Unit(tempdata["名前"], double.Parse(tempdata["HP"]), double.Parse(tempdata["ATK"]), double.Parse(tempdata["DEF"]), tempdata["陣営"], map.position, m_statusData, m_unitData, m_soundManager));
                 }

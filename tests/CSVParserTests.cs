@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Text;
 using Xunit;
@@ -25,10 +24,13 @@ namespace king.Tests
         }
 
         [Fact]
-        public void DuplicateKeyOrLongRowThrows()
+        public void FieldsPastTheHeaderAreLeftOutAndALaterRowTakesAnEarlierRowsKey()
         {
-            Assert.Throws<ArgumentException>(() => new CSVParser().parser(Write("名前,値\n剣,1\n剣,2\n")));
-            Assert.Throws<IndexOutOfRangeException>(() => new CSVParser().parser(Write("名前,値\n剣,1,2\n")));
+            var table = new CSVParser().parser(Write("名前,値\n剣,1,\n剣,2\n盾,3,4\n"));
+
+            Assert.Equal(new[] { "剣", "盾" }, table.Keys);
+            Assert.Equal("2", table["剣"]["値"]);
+            Assert.Equal(2, table["盾"].Count);
         }
     }
 }

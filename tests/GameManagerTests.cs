@@ -71,6 +71,23 @@ namespace king.Tests
         }
 
         [Fact]
+        public void HeroesReachingTwoDemonsCastleTilesOnOneDayAllWait()
+        {
+            var play = new Play();
+            play.Map[18, 2, 0].NameChange("魔");
+            Unit first = play.Put("勇者1", 17, 1);
+            first.Arrow("RIGHT");
+            Unit second = play.Put("勇者1", 18, 3);
+            second.Arrow("UP");
+
+            play.Day();
+
+            Assert.Equal(new[] { first, second }, play.Game.UnitManager().UnitChargeList());
+            Assert.DoesNotContain(first, play.UnitList);
+            Assert.DoesNotContain(second, play.UnitList);
+        }
+
+        [Fact]
         public void NoGoesBackToTheField()
         {
             var play = new Play("選択");

@@ -72,10 +72,10 @@ namespace king.Tests
         {
             var play = new Play();
 
-            string shown = play.Frames("77 437 1\n77 437 0\n630 198 1\n630 198 0\n77 437 1\n77 437 0\n");
+            string shown = play.Frames("77 437 1\n77 437 0\n630 198 1\n630 198 0\n77 437 1\n77 437 0\n101 437 1\n101 437 0\n");
 
             Assert.Contains("GOLD 190", shown);
-            Assert.Contains("GOLD 185", shown);
+            Assert.Equal(185, play.Game.gold); // 削除 on an empty cell costs nothing
             Item placed = Assert.Single(play.Game.ItemManager().ItemList());
             Assert.Equal("上矢印", placed.Name);
             Assert.Equal(new Vector3(2, 17, 0), placed.Position);

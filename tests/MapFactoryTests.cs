@@ -50,5 +50,16 @@ namespace king.Tests
             }
             Assert.Contains(new Vector3(10, 2, 1), seen);
         }
+
+        [Fact]
+        public void PitLoadTakesAFloorThatReachesTheMapsEdge()
+        {
+            var factory = new MapFactory();
+            var map = factory.MapLoad("./Data/map.txt", 20, 20, 2, Tiles);
+            map[19, 17, 1].name = "床";
+            map[19, 17, 1].move = true;
+
+            Assert.Same(map, factory.PitLoad(map, new CSVParser().parser("./Data/etcdata.csv")));
+        }
     }
 }

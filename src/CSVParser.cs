@@ -19,15 +19,15 @@ class CSVParser
             parser.TextFieldType = FieldType.Delimited;
             parser.SetDelimiters(",");
             bool init=true;
-            string[] doc=null;
-            string heaalph = "";
+            string[] header=null;
+            string rowKey = "";
 
             while (!parser.EndOfData)
             {
                 Dictionary<string, string> aline = new Dictionary<string, string>();
                 if (init == true)
                 {
-                    doc = parser.ReadFields();
+                    header = parser.ReadFields();
                     init = false;
                 }
                 else
@@ -37,27 +37,27 @@ class CSVParser
                     foreach (var val in column)
                     {
                         // Fields beyond the header have no column name and are left out.
-                        if (f >= doc.Length) break;
+                        if (f >= header.Length) break;
 
                         string rep = val;
                         rep = rep.Replace("\r\n", "n");
                         rep = rep.Replace(" ", "_");
                         if (f == 0)
                         {
-                            heaalph = rep;
+                            rowKey = rep;
                         }
 
-                        if (doc[f]== "")
+                        if (header[f]== "")
                         {
                             f++;
                             continue;
                         }
 
-                        aline[doc[f]] = rep;
+                        aline[header[f]] = rep;
                         f++;
                     }
                     // A later row with the same first field takes the place of the earlier one.
-                    alldata[heaalph] = aline;
+                    alldata[rowKey] = aline;
                 }
 
                 

@@ -166,18 +166,18 @@ namespace king {
 
 
 
-            string flame;
+            string suffix;
             if( (int)(m_GameManager.Frame / double.Parse(m_GameManager.EtcData()["フレームアニメーション"]["要素"]))%2 == 0) {
-                flame = "2";
+                suffix = "2";
             }
             else {
-                flame = "";
+                suffix = "";
             }
 
             m_spriteBatch.Draw(textureField,
                 position,
-                new Rectangle(int.Parse(data[tileName]["画像X" + flame]),
-                int.Parse(data[tileName]["画像Y" + flame]),
+                new Rectangle(int.Parse(data[tileName]["画像X" + suffix]),
+                int.Parse(data[tileName]["画像Y" + suffix]),
                 24,
                 24),
                 DX.GetColor( 255, 255, 255 ));
@@ -466,20 +466,20 @@ namespace king {
                 // 枠
                 var rect = new Rectangle((int)position.X, (int)position.Y, PictureRectangle(speedname[x]).Width, PictureRectangle(speedname[x]).Height);
 
-                string flame;
+                string suffix;
                 if( rect.Intersects( mouse) ) {
-                    flame = "_ON";
+                    suffix = "_ON";
                 }
                 else {
-                    flame = "";
+                    suffix = "";
                 }
 
                 m_spriteBatch.Draw(textureField,
    position,
-   PictureRectangle(speedname[x]+flame),
+   PictureRectangle(speedname[x]+suffix),
    Color.White);
 
-                position.Y += PictureRectangle(speedname[x] + flame).Height;
+                position.Y += PictureRectangle(speedname[x] + suffix).Height;
 
             }
         }

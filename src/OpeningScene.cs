@@ -264,11 +264,11 @@ namespace king
 
         private void Event()
         {
-            foreach (KeyValuePair<string, Dictionary<string, string>> date in this.openingEvent)
+            foreach (KeyValuePair<string, Dictionary<string, string>> data in this.openingEvent)
             {
-                if (int.Parse(date.Key) == this.step)
+                if (int.Parse(data.Key) == this.step)
                 {
-                    this.eventList[date.Value["イベント"]]();
+                    this.eventList[data.Value["イベント"]]();
                     break;
                 }
             }
@@ -467,13 +467,13 @@ namespace king
 
         private void DrawUnit()
         {
-            Vector2 Unit = Vector2.Zero;
+            Vector2 position = Vector2.Zero;
 
             foreach (OpeningUnit ou in this.unitList)
             {
-                Unit = new Vector2(ou.Position.X, ou.Position.Y) * 24 * 2;
+                position = new Vector2(ou.Position.X, ou.Position.Y) * 24 * 2;
 
-                spriteBatch.DrawDouble(textureField, Unit, new Rectangle(int.Parse(unitData[ou.Name]["画像X"]), int.Parse(unitData[ou.Name]["画像Y"]), 24, 24), Color.White);
+                spriteBatch.DrawDouble(textureField, position, new Rectangle(int.Parse(unitData[ou.Name]["画像X"]), int.Parse(unitData[ou.Name]["画像Y"]), 24, 24), Color.White);
             }
         }
 

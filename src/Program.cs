@@ -24,8 +24,8 @@ namespace king
         Dictionary<string, Dictionary<string, string>> etcData;
         public void Run()
         {
-            CSVParser etcdata = new CSVParser();
-            etcData = etcdata.parser("./Data/etcdata.csv");
+            CSVParser csvParser = new CSVParser();
+            etcData = csvParser.parser("./Data/etcdata.csv");
 
             DX.SetMainWindowText(etcData["タイトル"]["要素"]);
             DX.ChangeWindowMode(DX.TRUE);

@@ -27,7 +27,7 @@ namespace king
         private void SoundLoad()
         {
             Dictionary<string, int> loadSound = new Dictionary<string, int>();
-            bool onoff = false;
+            bool loaded = false;
             foreach (KeyValuePair<string, Dictionary<string, string>> sound in soundData)
             {
                 if (bool.Parse(sound.Value["ループ"]))
@@ -40,15 +40,15 @@ namespace king
                     if (loadname.Key == sound.Value["ファイル名"])
                     {
                         soundHandle.Add(sound.Key, loadname.Value);
-                        onoff = true;
+                        loaded = true;
                         break;
                     }
                 }
 
 
-                if (onoff)
+                if (loaded)
                 {
-                    onoff = false;
+                    loaded = false;
                     continue;
                 }
                 int temphandle = DX.LoadSoundMem(sound.Value["ファイル名"]);

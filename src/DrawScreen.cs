@@ -192,7 +192,7 @@ namespace king {
 
             if( mouse.Intersects(new Rectangle((int)position.X, (int)position.Y, 24, 24)) ) {
                 ItemManager im = m_GameManager.ItemManager();
-                Vector3 pos = new Vector3( (int)mapposition.X , (int)mapposition.Y, (float)m_GameManager.drawmap );
+                Vector3 pos = new Vector3( mapposition.X , mapposition.Y, m_GameManager.drawmap );
 
                 // 大前提、草でなければ建てれない、また床、穴で門、棺ではなく、テント以外
                 // アイテムが足りない
@@ -592,7 +592,7 @@ namespace king {
 
             var values = new List<string>();
 
-            int substrCount = (int)Math.Ceiling((double)source.Length / (double)count);
+            int substrCount = (int)Math.Ceiling((double)source.Length / count);
 
             
 
@@ -648,10 +648,10 @@ namespace king {
                 int.Parse( pictureData[ "YES" ][ "画像W" ] ),int.Parse( pictureData[ "YES" ][ "画像H" ] ));
 
             if (checkPicture.Intersects(gmouse.Rectangle())) {
-                m_spriteBatch.Draw(textureField, new Vector2((float)int.Parse(screenData[ "選択YES" ][ "画像X" ]), (float)int.Parse( screenData[ "選択YES" ][ "画像Y" ] )), PictureRectangle("YES_ON"), Color.White);
+                m_spriteBatch.Draw(textureField, new Vector2(int.Parse(screenData[ "選択YES" ][ "画像X" ]), int.Parse( screenData[ "選択YES" ][ "画像Y" ] )), PictureRectangle("YES_ON"), Color.White);
             }
             else
-                m_spriteBatch.Draw(textureField, new Vector2((float)int.Parse(screenData[ "選択YES" ][ "画像X" ]), (float)int.Parse( screenData[ "選択YES" ][ "画像Y" ] )), PictureRectangle("YES"), Color.White);
+                m_spriteBatch.Draw(textureField, new Vector2(int.Parse(screenData[ "選択YES" ][ "画像X" ]), int.Parse( screenData[ "選択YES" ][ "画像Y" ] )), PictureRectangle("YES"), Color.White);
 
 
 
@@ -660,10 +660,10 @@ namespace king {
                  int.Parse( pictureData[ "NO" ][ "画像W" ] ), int.Parse( pictureData[ "NO" ][ "画像H" ] ));
 
             if (checkPicture.Intersects(gmouse.Rectangle())) {
-                m_spriteBatch.Draw(textureField, new Vector2((float)int.Parse(screenData[ "選択NO" ][ "画像X" ]), (float)int.Parse( screenData[ "選択NO" ][ "画像Y" ] )), PictureRectangle("NO_ON"), Color.White);
+                m_spriteBatch.Draw(textureField, new Vector2(int.Parse(screenData[ "選択NO" ][ "画像X" ]), int.Parse( screenData[ "選択NO" ][ "画像Y" ] )), PictureRectangle("NO_ON"), Color.White);
             }
             else
-                m_spriteBatch.Draw(textureField, new Vector2((float)int.Parse(screenData[ "選択NO" ][ "画像X" ]), (float)int.Parse( screenData[ "選択NO" ][ "画像Y" ] )), PictureRectangle("NO"), Color.White);
+                m_spriteBatch.Draw(textureField, new Vector2(int.Parse(screenData[ "選択NO" ][ "画像X" ]), int.Parse( screenData[ "選択NO" ][ "画像Y" ] )), PictureRectangle("NO"), Color.White);
 
 
 
@@ -913,7 +913,7 @@ namespace king {
 
 
 
-            if(rect.Intersects(mouse) && ( DxLibDLL.DX.GetMouseInput() & DX.MOUSE_INPUT_LEFT) != 0) {
+            if(rect.Intersects(mouse) && ( DX.GetMouseInput() & DX.MOUSE_INPUT_LEFT) != 0) {
 
                 m_GameManager.SoundManager().SoundPlay("ボタン音");
 

@@ -200,8 +200,6 @@ namespace king
             }
             itemManager.ItemDelete();
 
-            int tempmapSizeZ = drawmap;
-            
             for (int x = 0; x <= map.GetUpperBound(0); x++)
             {
                 for (int y = 0; y <= map.GetUpperBound(1); y++)
@@ -209,7 +207,7 @@ namespace king
                     for (int z = 0; z <= map.GetUpperBound(2); z++)
                     {
                         mapData tempmapdata = map[x, y, z];
-                        if (tempmapdata.position.Z != tempmapSizeZ) continue;
+                        if (tempmapdata.position.Z != drawmap) continue;
 
                         if (tempmapdata.name == "城")
                         {

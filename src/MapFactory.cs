@@ -112,9 +112,7 @@ namespace king
                 }
 
                 List<Vector3> nodelist = new List<Vector3>();
-                Vector3 rootNode = new Vector3();
-
-                rootNode = doorPosition;
+                Vector3 rootNode = doorPosition;
                 nodelist.Add(rootNode);
 
                 //経路の構築

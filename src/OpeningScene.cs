@@ -413,8 +413,6 @@ namespace king
 
         private void DrawNavi()
         {
-            Vector2 navi = Vector2.Zero;
-
             if (windowFrame % (int.Parse(this.openingData["ナビ点灯フレーム"]["要素"]) + int.Parse(this.openingData["ナビ消灯フレーム"]["要素"])) > int.Parse(this.openingData["ナビ消灯フレーム"]["要素"])) DX.DrawString(int.Parse(this.openingData["ナビX"]["要素"]), int.Parse(this.openingData["ナビY"]["要素"]), this.openingData["ナビメッセージ"]["要素"], Color.White);
 
         }
@@ -437,8 +435,6 @@ namespace king
 
         private void DrawMapTile(string tileName, Vector2 position)
         {
-            Vector2 Position = position;
-
             position *= 48;
 
             this.spriteBatch.DrawDouble(this.textureField, position, new Rectangle(int.Parse(this.mapData[tileName]["画像X"]), int.Parse(this.mapData[tileName]["画像Y"]), 24, 24), DX.GetColor(255, 255, 255));

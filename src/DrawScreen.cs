@@ -39,7 +39,7 @@ namespace king {
             screenData = csvparser.parser( "./Data/screendata.csv" );
             pictureData = csvparser.parser( "./Data/picturedata.csv" );
 
-            DX.SetMaskTransColor( DX.GetColor(0,0,0) );
+            DX.SetMaskTransColor( Color.Black );
 
 
             sceneList.Add("フィールド",SceneField);
@@ -132,8 +132,8 @@ namespace king {
 
             Vector2 vec = Vector2.Zero;
 
-            for( int x = 0; x < 20; ++x ) {
-                for( int y = 0; y < 20; ++y ) {
+            for( int x = 0; x < GameManager.mapSizeX; ++x ) {
+                for( int y = 0; y < GameManager.mapSizeY; ++y ) {
                     mapposition.X = x;
                     mapposition.Y = y;
 
@@ -160,7 +160,7 @@ namespace king {
 
 
             var mapposition = position;
-            position *= 24;
+            position *= GameManager.tileSize;
             position.X += int.Parse(screenData["マップ座標"]["画像X"]);
             position.Y += int.Parse(screenData["マップ座標"]["画像Y"]);
 
@@ -178,9 +178,9 @@ namespace king {
                 position,
                 new Rectangle(int.Parse(data[tileName]["画像X" + suffix]),
                 int.Parse(data[tileName]["画像Y" + suffix]),
-                24,
-                24),
-                DX.GetColor( 255, 255, 255 ));
+                GameManager.tileSize,
+                GameManager.tileSize),
+                Color.White);
 
             //マウス座標比較
 
@@ -190,7 +190,7 @@ namespace king {
 
             //文字表示
 
-            if( mouse.Intersects(new Rectangle((int)position.X, (int)position.Y, 24, 24)) ) {
+            if( mouse.Intersects(new Rectangle((int)position.X, (int)position.Y, GameManager.tileSize, GameManager.tileSize)) ) {
                 ItemManager im = m_GameManager.ItemManager();
                 Vector3 pos = new Vector3( mapposition.X , mapposition.Y, m_GameManager.drawmap );
 
@@ -205,7 +205,7 @@ namespace king {
                     DX.SetDrawBlendMode(1,128);
                     m_spriteBatch.Draw(textureField, position, new Rectangle(
                         int.Parse(im.ItemData[im.SelectItem]["画像X"]),
-                        int.Parse(im.ItemData[im.SelectItem]["画像Y"]),24,24), Color.White);
+                        int.Parse(im.ItemData[im.SelectItem]["画像Y"]),GameManager.tileSize,GameManager.tileSize), Color.White);
                     DX.SetDrawBlendMode(0,0);
 
 
@@ -230,7 +230,7 @@ namespace king {
                 if( item.Position.Z != m_GameManager.drawmap ) continue;
 
                 position = new Vector2(item.Position.X, item.Position.Y);
-                position *= 24;
+                position *= GameManager.tileSize;
                 position.X += int.Parse(screenData["マップ座標"]["画像X"]);
                 position.Y += int.Parse(screenData["マップ座標"]["画像Y"]);
 
@@ -238,9 +238,9 @@ namespace king {
                     position,
                     new Rectangle(int.Parse(m_GameManager.ItemManager().ItemData[item.Name]["画像X"]),
                     int.Parse(m_GameManager.ItemManager().ItemData[item.Name]["画像Y"]),
-                    24,
-                    24),
-                    DX.GetColor( 255, 255, 255));
+                    GameManager.tileSize,
+                    GameManager.tileSize),
+                    Color.White);
 
            }
         }
@@ -281,7 +281,7 @@ namespace king {
                 rectangle.Y,
                 rectangle.X + rectangle.Width,
                 rectangle.Y + rectangle.Height,
-                DX.GetColor(0,0,0), 1);
+                Color.Black, DX.TRUE);
 
             // 最大値が0なら終了
             if(max_status == 0) { return; }
@@ -300,7 +300,7 @@ namespace king {
                 rectangle.Y,
                 rectangle.X + rectangle.Width,
                 rectangle.Y + rectangle.Height,
-                color, 1);
+                color, DX.TRUE);
 
             // ゲージ本体はHPの数値によって長さを変化させてDrawBox
         }
@@ -317,7 +317,7 @@ namespace king {
             foreach (var unit in unitmanager.UnitList()) {
                 if (unit.Position.Z != m_GameManager.drawmap) continue;
 
-                position = new Vector2(unit.Position.X, unit.Position.Y) * 24;
+                position = new Vector2(unit.Position.X, unit.Position.Y) * GameManager.tileSize;
                 position.X += int.Parse(screenData["マップ座標"]["画像X"]);
                 position.Y += int.Parse(screenData["マップ座標"]["画像Y"]);
 
@@ -325,12 +325,12 @@ namespace king {
                     position,
                     new Rectangle(int.Parse(unitmanager.UnitData()[unit.Name]["画像X"]),
                     int.Parse(unitmanager.UnitData()[unit.Name]["画像Y"]),
-                    24,
-                    24),
+                    GameManager.tileSize,
+                    GameManager.tileSize),
                     Color.White);
 
                 // ゲージ本体はHPの数値によって長さを変化させてDrawBox
-                DrawGauge(new Rectangle((int)position.X, (int)position.Y + 24 - 3, 24, 3), DX.GetColor(228, 118, 90), unit.Hp, unit.Mhp);
+                DrawGauge(new Rectangle((int)position.X, (int)position.Y + GameManager.tileSize - 3, GameManager.tileSize, 3), DX.GetColor(228, 118, 90), unit.Hp, unit.Mhp);
 
                 position.X += 1;
                 position.Y += 12;
@@ -367,8 +367,8 @@ namespace king {
             DrawFrame( int.Parse(screenData["王様座標"]["画像X"]), int.Parse(screenData["王様座標"]["画像Y"]),
                        int.Parse(pictureData[  "王様"   ]["画像W"])+48,int.Parse(pictureData[  "王様"   ]["画像H"])+48 );
 
-            position.X += (int.Parse( screenData[ "王様座標" ][ "画像X" ] ) + 24);
-            position.Y += (int.Parse( screenData[ "王様座標" ][ "画像Y" ] ) + 24);
+            position.X += (int.Parse( screenData[ "王様座標" ][ "画像X" ] ) + GameManager.tileSize);
+            position.Y += (int.Parse( screenData[ "王様座標" ][ "画像Y" ] ) + GameManager.tileSize);
 
 
             m_spriteBatch.Draw( textureField,
@@ -380,8 +380,8 @@ namespace king {
             MouseState gmouse = Mouse.GetState();
 
             var mouse = new Rectangle(
-                int.Parse( screenData[ "王様座標" ][ "画像X" ] ) + 24,
-                int.Parse( screenData[ "王様座標" ][ "画像Y" ] ) + 24,
+                int.Parse( screenData[ "王様座標" ][ "画像X" ] ) + GameManager.tileSize,
+                int.Parse( screenData[ "王様座標" ][ "画像Y" ] ) + GameManager.tileSize,
                 int.Parse( pictureData[ "王様" ][ "画像W" ] ),
                 int.Parse( pictureData[ "王様" ][ "画像H" ] ) );
 
@@ -404,13 +404,13 @@ namespace king {
                 position = Vector2.Zero;
 
 
-                position.X = listpos % 4 * 24;
-                if( item.Key == "削除") position.X += 24 * 3;
+                position.X = listpos % 4 * GameManager.tileSize;
+                if( item.Key == "削除") position.X += GameManager.tileSize * 3;
  
-                position.Y = listpos / 4 * 24;
+                position.Y = listpos / 4 * GameManager.tileSize;
 
-                position.X += (int.Parse( screenData[ "アイテム座標" ][ "画像X" ] ) + 24);
-                position.Y += (int.Parse( screenData[ "アイテム座標" ][ "画像Y" ] ) + 24);
+                position.X += (int.Parse( screenData[ "アイテム座標" ][ "画像X" ] ) + GameManager.tileSize);
+                position.Y += (int.Parse( screenData[ "アイテム座標" ][ "画像Y" ] ) + GameManager.tileSize);
 
 
                 if (im.SelectItem != item.Key ) {
@@ -426,7 +426,7 @@ namespace king {
                     position,
                     new Rectangle(
                     int.Parse(item.Value["画像X"]),
-                    int.Parse(item.Value["画像Y"]),24, 24),Color.White);
+                    int.Parse(item.Value["画像Y"]),GameManager.tileSize, GameManager.tileSize),Color.White);
 
 
                 if (im.SelectItem == item.Key) {
@@ -494,8 +494,8 @@ namespace king {
 
 
             // 少しずらす
-            position.X = int.Parse(screenData["ステータス座標"]["画像X"])+24+5;
-            position.Y = int.Parse(screenData["ステータス座標"]["画像Y"])+24+5;
+            position.X = int.Parse(screenData["ステータス座標"]["画像X"])+GameManager.tileSize+5;
+            position.Y = int.Parse(screenData["ステータス座標"]["画像Y"])+GameManager.tileSize+5;
 
             DX.DrawString((int)position.X, (int)position.Y, "DAY " + m_GameManager.day.ToString(), Color.Status);
             position.Y += statusTextHeight;
@@ -513,8 +513,8 @@ namespace king {
             Vector2 position;
 
             // 少しずらす
-            position.X = int.Parse(screenData["ステータス座標"]["画像X"]) + 24 + 5;
-            position.Y = int.Parse(screenData["ステータス座標"]["画像Y"]) + 24 + 5 + 48;
+            position.X = int.Parse(screenData["ステータス座標"]["画像X"]) + GameManager.tileSize + 5;
+            position.Y = int.Parse(screenData["ステータス座標"]["画像Y"]) + GameManager.tileSize + 5 + 48;
 
             var texts =  substringAtCount( text, 8 );
 
@@ -534,8 +534,8 @@ namespace king {
             Vector2 position;
 
             // 少しずらす
-            position.X = int.Parse(screenData["ステータス座標"]["画像X"]) + 24 + 5;
-            position.Y = int.Parse(screenData["ステータス座標"]["画像Y"]) + 24 + 5 + 48;
+            position.X = int.Parse(screenData["ステータス座標"]["画像X"]) + GameManager.tileSize + 5;
+            position.Y = int.Parse(screenData["ステータス座標"]["画像Y"]) + GameManager.tileSize + 5 + 48;
 
             
 
@@ -626,12 +626,12 @@ namespace king {
                 int.Parse(screenData["選択ウィンドウ座標"]["画像Y"]),
                 int.Parse(screenData["選択ウィンドウ座標"]["画像X"]) + int.Parse(screenData["選択ウィンドウ座標"]["画像W"]),
                 int.Parse(screenData["選択ウィンドウ座標"]["画像Y"]) + int.Parse(screenData["選択ウィンドウ座標"]["画像H"]),
-                Color.Black, 1);
+                Color.Black, DX.TRUE);
 
             Vector2 position;
             // 少しずらす
-            position.X = int.Parse(screenData["選択ウィンドウ座標"]["画像X"]) + 24 + 5;
-            position.Y = int.Parse(screenData["選択ウィンドウ座標"]["画像Y"]) + 24 + 5;
+            position.X = int.Parse(screenData["選択ウィンドウ座標"]["画像X"]) + GameManager.tileSize + 5;
+            position.Y = int.Parse(screenData["選択ウィンドウ座標"]["画像Y"]) + GameManager.tileSize + 5;
             DX.DrawString((int)position.X, (int)position.Y, m_GameManager.EtcData()["移動ウィンドウメッセージ1"]["要素"], Color.White);
             position.Y += statusTextHeight;
 
@@ -678,12 +678,12 @@ namespace king {
                 int.Parse(screenData["選択ウィンドウ座標"]["画像Y"]),
                 int.Parse(screenData["選択ウィンドウ座標"]["画像X"]) + int.Parse(screenData["選択ウィンドウ座標"]["画像W"]),
                 int.Parse(screenData["選択ウィンドウ座標"]["画像Y"]) + int.Parse(screenData["選択ウィンドウ座標"]["画像H"]),
-                Color.Black, 1);
+                Color.Black, DX.TRUE);
 
             Vector2 position;
             // 少しずらす
-            position.X = int.Parse(screenData["選択ウィンドウ座標"]["画像X"]) + 24 + 5;
-            position.Y = int.Parse(screenData["選択ウィンドウ座標"]["画像Y"]) + 24 + 5;
+            position.X = int.Parse(screenData["選択ウィンドウ座標"]["画像X"]) + GameManager.tileSize + 5;
+            position.Y = int.Parse(screenData["選択ウィンドウ座標"]["画像Y"]) + GameManager.tileSize + 5;
             DX.DrawString((int)position.X, (int)position.Y, "まおうを　たおした", Color.White);
 
         }
@@ -705,8 +705,8 @@ namespace king {
 
             var data = m_GameManager.MapData();
 
-            for(int i=x; i < x + w; i+=24) {
-                for(int j = y; j< y + h; j += 24) {
+            for(int i=x; i < x + w; i+=GameManager.tileSize) {
+                for(int j = y; j< y + h; j += GameManager.tileSize) {
 
 
                     position.X = i;
@@ -715,15 +715,15 @@ namespace king {
                     // 四隅の判定
                     if( i == x ) tileName = "左";
                     if( j == y ) tileName = "上";
-                    if( i + 24 >= x + w ) tileName = "右";
-                    if( j + 24 >= y + h)  tileName = "下";
+                    if( i + GameManager.tileSize >= x + w ) tileName = "右";
+                    if( j + GameManager.tileSize >= y + h)  tileName = "下";
                     if( i == x && j == y ) tileName = "┌";
-                    if( i + 24 >= x + w && j == y ) tileName = "┐";
-                    if( i == x && j + 24 >= y + h ) tileName = "└";
-                    if( i + 24 >= x + w && j + 24 >= y + h ) tileName = "┘";
+                    if( i + GameManager.tileSize >= x + w && j == y ) tileName = "┐";
+                    if( i == x && j + GameManager.tileSize >= y + h ) tileName = "└";
+                    if( i + GameManager.tileSize >= x + w && j + GameManager.tileSize >= y + h ) tileName = "┘";
 
                     // 中身の判定
-                    if (i != x && j != y && i + 24 < x + w && j + 24 < y + h) {
+                    if (i != x && j != y && i + GameManager.tileSize < x + w && j + GameManager.tileSize < y + h) {
                         continue;                        
                     }
 
@@ -732,9 +732,9 @@ namespace king {
                         position,
                         new Rectangle(int.Parse(data[tileName]["画像X"]),
                         int.Parse(data[tileName]["画像Y"]),
-                        24,
-                        24),
-                        DX.GetColor( 255, 255, 255 ));
+                        GameManager.tileSize,
+                        GameManager.tileSize),
+                        Color.White);
 
                 }
             }
@@ -794,23 +794,23 @@ namespace king {
             Rectangle rectangle;
 
             
-            for( int x = 0; x < 20; ++x ) {
-                for( int y = 0; y < 20; ++y ) {
+            for( int x = 0; x < GameManager.mapSizeX; ++x ) {
+                for( int y = 0; y < GameManager.mapSizeY; ++y ) {
                     position.X = x;
                     position.Y = y;
 
-                    position *= 24;
+                    position *= GameManager.tileSize;
                     position.X += int.Parse( screenData[ "マップ座標" ][ "画像X" ] );
                     position.Y += int.Parse( screenData[ "マップ座標" ][ "画像Y" ] );
 
                     // 入った時
-                    rectangle = new Rectangle((int)position.X, (int)position.Y, 24, 24);
+                    rectangle = new Rectangle((int)position.X, (int)position.Y, GameManager.tileSize, GameManager.tileSize);
                     if( !rectangle.Intersects(mouse) ) continue;
                     // 左クリックしたとき
                     if( !gmouse.LeftClick() ) continue;
 
-                    mapposition.X = (position.X - int.Parse(screenData["マップ座標"]["画像X"])) / 24;
-                    mapposition.Y = (position.Y - int.Parse(screenData["マップ座標"]["画像Y"])) / 24;
+                    mapposition.X = (position.X - int.Parse(screenData["マップ座標"]["画像X"])) / GameManager.tileSize;
+                    mapposition.Y = (position.Y - int.Parse(screenData["マップ座標"]["画像Y"])) / GameManager.tileSize;
                     mapposition.Z = m_GameManager.drawmap;
 
 
@@ -868,17 +868,17 @@ namespace king {
                 position = Vector2.Zero;
 
 
-                position.X = listpos % 4 * 24;
-                if( item.Key == "削除") position.X += 24 * 3;
+                position.X = listpos % 4 * GameManager.tileSize;
+                if( item.Key == "削除") position.X += GameManager.tileSize * 3;
  
-                position.Y = listpos / 4 * 24;
+                position.Y = listpos / 4 * GameManager.tileSize;
 
-                position.X += (int.Parse( screenData[ "アイテム座標" ][ "画像X" ] ) + 24);
-                position.Y += (int.Parse( screenData[ "アイテム座標" ][ "画像Y" ] ) + 24);
+                position.X += (int.Parse( screenData[ "アイテム座標" ][ "画像X" ] ) + GameManager.tileSize);
+                position.Y += (int.Parse( screenData[ "アイテム座標" ][ "画像Y" ] ) + GameManager.tileSize);
 
 
                 // マウス当たり判定
-                var rect = new Rectangle((int)position.X, (int)position.Y, 24, 24);
+                var rect = new Rectangle((int)position.X, (int)position.Y, GameManager.tileSize, GameManager.tileSize);
                 if (rect.Intersects(mouse)) {
 
                     if( gmouse.LeftClick() ) {

@@ -72,11 +72,11 @@ namespace king
 
                 Random rand = new Random();
 
-                for (int x = 0; x < 20; x++)
+                for (int x = 0; x < GameManager.mapSizeX; x++)
                 {
                     for (int y = 0; y < 14; y++)
                     {
-                        for (int z = 0; z < 2; z++)
+                        for (int z = 0; z < GameManager.mapSizeZ; z++)
                         {
                             if (map[x, y, z].name == "床")
                             {
@@ -140,11 +140,11 @@ namespace king
                     break;
                 }
 
-                for (int x = 0; x < 20; x++)
+                for (int x = 0; x < GameManager.mapSizeX; x++)
                 {
                     for (int y = 0; y < 14; y++)
                     {
-                        for (int z = 0; z < 2; z++)
+                        for (int z = 0; z < GameManager.mapSizeZ; z++)
                         {
                             if (map[x, y, z].name == "穴")
                             {
@@ -232,7 +232,7 @@ namespace king
 
         private Vector3? CheckPosition(List<Vector3> nodeList, Vector3 node, mapData[,,] map)
         {
-            if (node.X >= 20)
+            if (node.X >= GameManager.mapSizeX)
             {
                 return null;
             }
@@ -242,7 +242,7 @@ namespace king
                 return null;
             }
 
-            if (node.Y >= 20)
+            if (node.Y >= GameManager.mapSizeY)
             {
                 return null;
             }
@@ -265,7 +265,7 @@ namespace king
 
         private bool CheckPosition(Vector3 node, mapData[,,] map)
         {
-            if (node.X >= 20)
+            if (node.X >= GameManager.mapSizeX)
             {
                 return false;
             }
@@ -275,7 +275,7 @@ namespace king
                 return false;
             }
 
-            if (node.Y >= 20)
+            if (node.Y >= GameManager.mapSizeY)
             {
                 return false;
             }

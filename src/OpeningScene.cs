@@ -195,7 +195,7 @@ namespace king
 
                 Update();
 
-                DX.DrawBox(0, 0, int.Parse(m_etcData["画面サイズX"]["要素"]), int.Parse(m_etcData["画面サイズY"]["要素"]), DX.GetColor(178, 118, 90), 1);
+                DX.DrawBox(0, 0, int.Parse(m_etcData["画面サイズX"]["要素"]), int.Parse(m_etcData["画面サイズY"]["要素"]), Color.Back, DX.TRUE);
 
                 Draw();
 
@@ -223,7 +223,7 @@ namespace king
 
                 if (windowLineNum > messageList.Count - 1) break;
 
-                DX.DrawBox(0, 0, int.Parse(m_etcData["画面サイズX"]["要素"]), int.Parse(m_etcData["画面サイズY"]["要素"]), DX.GetColor(178, 118, 90), 1);
+                DX.DrawBox(0, 0, int.Parse(m_etcData["画面サイズX"]["要素"]), int.Parse(m_etcData["画面サイズY"]["要素"]), Color.Back, DX.TRUE);
 
                 Draw();
 
@@ -354,11 +354,11 @@ namespace king
 
         private void WindowDraw(List<string> messageList, int windowLineNum)
         {
-            DX.DrawBox(int.Parse(screenData["選択ウィンドウ座標"]["画像X"]), int.Parse(screenData["選択ウィンドウ座標"]["画像Y"]), int.Parse(screenData["選択ウィンドウ座標"]["画像X"]) + int.Parse(screenData["選択ウィンドウ座標"]["画像W"]), int.Parse(screenData["選択ウィンドウ座標"]["画像Y"]) + int.Parse(screenData["選択ウィンドウ座標"]["画像H"]), Color.Black, 1);
+            DX.DrawBox(int.Parse(screenData["選択ウィンドウ座標"]["画像X"]), int.Parse(screenData["選択ウィンドウ座標"]["画像Y"]), int.Parse(screenData["選択ウィンドウ座標"]["画像X"]) + int.Parse(screenData["選択ウィンドウ座標"]["画像W"]), int.Parse(screenData["選択ウィンドウ座標"]["画像Y"]) + int.Parse(screenData["選択ウィンドウ座標"]["画像H"]), Color.Black, DX.TRUE);
 
             Vector2 drawPos;
-            drawPos.X = int.Parse(screenData["選択ウィンドウ座標"]["画像X"]) + 24 + 5;
-            drawPos.Y = int.Parse(screenData["選択ウィンドウ座標"]["画像Y"]) + 24 + 5;
+            drawPos.X = int.Parse(screenData["選択ウィンドウ座標"]["画像X"]) + GameManager.tileSize + 5;
+            drawPos.Y = int.Parse(screenData["選択ウィンドウ座標"]["画像Y"]) + GameManager.tileSize + 5;
 
             if (windowLineNum > 0)
             {
@@ -437,7 +437,7 @@ namespace king
         {
             position *= 48;
 
-            this.spriteBatch.DrawDouble(this.textureField, position, new Rectangle(int.Parse(this.mapData[tileName]["画像X"]), int.Parse(this.mapData[tileName]["画像Y"]), 24, 24), DX.GetColor(255, 255, 255));
+            this.spriteBatch.DrawDouble(this.textureField, position, new Rectangle(int.Parse(this.mapData[tileName]["画像X"]), int.Parse(this.mapData[tileName]["画像Y"]), GameManager.tileSize, GameManager.tileSize), Color.White);
         }
 
         public void UnitMake(string eventName)
@@ -467,9 +467,9 @@ namespace king
 
             foreach (OpeningUnit ou in this.unitList)
             {
-                position = new Vector2(ou.Position.X, ou.Position.Y) * 24 * 2;
+                position = new Vector2(ou.Position.X, ou.Position.Y) * GameManager.tileSize * 2;
 
-                spriteBatch.DrawDouble(textureField, position, new Rectangle(int.Parse(unitData[ou.Name]["画像X"]), int.Parse(unitData[ou.Name]["画像Y"]), 24, 24), Color.White);
+                spriteBatch.DrawDouble(textureField, position, new Rectangle(int.Parse(unitData[ou.Name]["画像X"]), int.Parse(unitData[ou.Name]["画像Y"]), GameManager.tileSize, GameManager.tileSize), Color.White);
             }
         }
 

@@ -701,9 +701,9 @@ namespace king
             
             // X and Y are accepted from 0 to 20 inclusive, so map needs at least 21 entries in
             // those dimensions. Z is used as given.
-            if (position.X > 20) return false;
+            if (position.X > GameManager.mapSizeX) return false;
             if (position.X < 0) return false;
-            if (position.Y > 20) return false;
+            if (position.Y > GameManager.mapSizeY) return false;
             if (position.Y < 0) return false;
             
             if (map[(int)position.X, (int)position.Y, (int)position.Z].move == false) return false;
